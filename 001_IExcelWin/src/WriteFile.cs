@@ -544,6 +544,12 @@ namespace IExcelWin
 		}
 		#endregion
 
+		[STAThread]
+		static void Main() 
+		{
+			Application.Run(new WriteFile());
+		}
+
 		
 		/// <summary>
 		///创建数据集

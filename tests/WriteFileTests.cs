@@ -174,6 +174,9 @@ public class WriteFileTests : IDisposable
 		Assert.Equal("请输入或选择Excel文件！", Assert.Single(Click("button4_Click")));
 		Assert.False(File.Exists(Path.Combine(dir, "data.txt")));
 
+		Get<TextBox>("txtFileName").Text = Path.Combine(dir, "missing", "data.xls");
+		Assert.StartsWith("Could not find a part of the path", WriteRows("None", 1));
+
 		Get<TextBox>("txtFileName").Text = path;
 		Assert.Equal(Assert.Throws<FormatException>(() => Convert.ToInt16("")).Message, WriteRows("重写", 1, ""));
 		Assert.True(Get<Button>("button9").Enabled);

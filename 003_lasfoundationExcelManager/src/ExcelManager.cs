@@ -50,7 +50,7 @@ namespace las.foundation.ExcelManager
 		public string SheetName { get { return sheetName; } set { sheetName = value; } }
 
 		/// <summary>
-		/// 打开FilePath处已有的文件，否则新建工作簿。已打开的工作簿保持打开，未保存的内容不丢失。
+		/// 打开FilePath处已有的文件，否则在FilePath新建文件和工作簿。已打开的工作簿保持打开，未保存的内容不丢失。
 		/// </summary>
 		public void OpenCreate()
 		{
@@ -62,7 +62,10 @@ namespace las.foundation.ExcelManager
 					workbook = new HSSFWorkbook(fs);
 			}
 			else
+			{
+				File.Create(filePath).Close();
 				workbook = new HSSFWorkbook();
+			}
 		}
 
 		/// <summary>

@@ -26,7 +26,7 @@ namespace las.foundation.ExcelWT
             System.Data.DataSet DS = new DataSet();
             DataTable DT1 = dtExcel;
 
-            FileOPutName = "";
+            FileOPutName = _FilePaht + _FileName;
             TemplateFileName = "";
             xApp.DisplayAlerts = false;
             xBooks = xApp.Workbooks;
@@ -43,29 +43,35 @@ namespace las.foundation.ExcelWT
             xBook = xBooks[1];
             xSheet.Name = "First Sheet";
             xRange = xSheet.Cells;
-            // Cells are filled before the sheet is saved; any error here skips Quit and the
-            // releases below.
-            DumpData(DT1, xRange);
-            xSheet.SaveAs(FileOPutName, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing,Excel.XlSaveAsAccessMode.xlExclusive, Type.Missing, Type.Missing, Type.Missing);
+            try
+            {
+                // Cells are filled before the sheet is saved; an error here still reaches Quit and
+                // the releases in finally.
+                DumpData(DT1, xRange);
+                xSheet.SaveAs(FileOPutName, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing,Excel.XlSaveAsAccessMode.xlExclusive, Type.Missing, Type.Missing, Type.Missing);
 
-            xBook.Close(Type.Missing, Type.Missing, Type.Missing);
-            xApp.Quit();
+                xBook.Close(Type.Missing, Type.Missing, Type.Missing);
+            }
+            finally
+            {
+                xApp.Quit();
 
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(xRange);
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(xSheet);
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(xSheets);
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(xBook);
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(xBooks);
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(xApp);
+                System.Runtime.InteropServices.Marshal.ReleaseComObject(xRange);
+                System.Runtime.InteropServices.Marshal.ReleaseComObject(xSheet);
+                System.Runtime.InteropServices.Marshal.ReleaseComObject(xSheets);
+                System.Runtime.InteropServices.Marshal.ReleaseComObject(xBook);
+                System.Runtime.InteropServices.Marshal.ReleaseComObject(xBooks);
+                System.Runtime.InteropServices.Marshal.ReleaseComObject(xApp);
 
-            xApp = null;
-            xBooks = null;
-            xBook = null;
-            xSheets = null;
-            xSheet = null;
-            xRange = null;
+                xApp = null;
+                xBooks = null;
+                xBook = null;
+                xSheets = null;
+                xSheet = null;
+                xRange = null;
 
-            System.GC.Collect();
+                System.GC.Collect();
+            }
         }
 
         /// <summary>
@@ -132,10 +138,10 @@ namespace las.foundation.ExcelWT
         public void CreateExcel()
         {
             // Row and column counters start one before the first cell written, because each is
-            // incremented before use. Headers go in row 4 from column 6 onward, and data rows
+            // incremented before use. Headers go in row 4 from column 2 onward, and data rows
             // start at row 15.
             int irow = 14;
-            int icolumn = 5;
+            int icolumn = 1;
             //创建Excel实例、工作簿、工作表
             
             Excel.ApplicationClass excelapp =null;
@@ -144,104 +150,110 @@ namespace las.foundation.ExcelWT
             Excel.Worksheet worksheet =null;
             //操作Excel前，首先需要拷贝一份Excel模板到要生成文件的路径
 
-            if (!File.Exists(this.outFilePath))
-                File.Copy(this.inputFilePath,this.outFilePath,true);
+            File.Copy(this.inputFilePath,this.outFilePath,true);
             
             excelapp=new Excel.ApplicationClass();
             
-            excelapp.Visible = false; //设置Excel不可见
-            object Nothing = Type.Missing;
-            // Workbooks.Open on this interop needs all fifteen arguments; Type.Missing leaves each
-            // one at Excel's default.
-            excelapp.Workbooks.Open(this.outFilePath,Nothing,Nothing,Nothing,Nothing,Nothing,Nothing,Nothing,Nothing,Nothing,Nothing,Nothing,Nothing,Nothing,Nothing);
-            workbook = excelapp.Workbooks[1];
+            try
+            {
+                excelapp.Visible = false; //设置Excel不可见
+                object Nothing = Type.Missing;
+                // Workbooks.Open on this interop needs all fifteen arguments; Type.Missing leaves each
+                // one at Excel's default.
+                excelapp.Workbooks.Open(this.outFilePath,Nothing,Nothing,Nothing,Nothing,Nothing,Nothing,Nothing,Nothing,Nothing,Nothing,Nothing,Nothing,Nothing,Nothing);
+                workbook = excelapp.Workbooks[1];
             
-            worksheet =(Excel.Worksheet)workbook.ActiveSheet;
-            //填写表头
-            foreach(DataColumn column in dv.Table.Columns)
-            {
-                icolumn ++;
-                worksheet.Cells[4, icolumn] = column.ColumnName;
-                worksheet.get_Range(worksheet.Cells[4,icolumn],worksheet.Cells[4,icolumn]).HorizontalAlignment = Excel.XlVAlign.xlVAlignCenter;
-            }
-
-            //填写数据
-            foreach(DataRowView rowView in dv)
-            {
-                irow++;
-                // Each data row restarts at column 2, not column 6 like the headers. With columns
-                // A and B, the header for A lands in F4 but its values land in B15 and below.
-                icolumn = 1;
+                worksheet =(Excel.Worksheet)workbook.ActiveSheet;
+                //填写表头
                 foreach(DataColumn column in dv.Table.Columns)
                 {
                     icolumn ++;
-                    if(column.DataType == System.Type.GetType("System.DateTime"))
-                    {
-                        // A DateTime value goes through its string form and back before being
-                        // written as yyyy-MM-dd. A DBNull value gives an empty string here, which
-                        // Convert.ToDateTime cannot parse, so it throws.
-                        worksheet.Cells[irow, icolumn] = (Convert.ToDateTime(rowView[column.ColumnName].ToString())).ToString("yyyy-MM-dd");
-                        worksheet.get_Range(worksheet.Cells[irow,icolumn],worksheet.Cells[irow,icolumn]).HorizontalAlignment = Excel.XlVAlign.xlVAlignCenter;
-                    }
-                    else if(column.DataType == System.Type.GetType("System.String"))
-                    {
-                        // The leading apostrophe makes Excel store the value as text, so strings
-                        // of digits keep leading zeros and are not reformatted as numbers or
-                        // dates.
-                        worksheet.Cells[irow, icolumn] = "'"+rowView[column.ColumnName];
-                        worksheet.get_Range(worksheet.Cells[irow,icolumn],worksheet.Cells[irow,icolumn]).HorizontalAlignment = Excel.XlVAlign.xlVAlignCenter;
-                    }
-                    else
-                        worksheet.Cells[irow, icolumn] = rowView[column.ColumnName].ToString();
+                    worksheet.Cells[4, icolumn] = column.ColumnName;
+                    worksheet.get_Range(worksheet.Cells[4,icolumn],worksheet.Cells[4,icolumn]).HorizontalAlignment = Excel.XlVAlign.xlVAlignCenter;
                 }
+
+                //填写数据
+                foreach(DataRowView rowView in dv)
+                {
+                    irow++;
+                    // Each data row restarts at column 2, under the headers.
+                    icolumn = 1;
+                    foreach(DataColumn column in dv.Table.Columns)
+                    {
+                        icolumn ++;
+                        if(column.DataType == System.Type.GetType("System.DateTime"))
+                        {
+                            // A DateTime value goes through its string form and back before being
+                            // written as yyyy-MM-dd. A DBNull value is written as an empty string.
+                            worksheet.Cells[irow, icolumn] = Convert.IsDBNull(rowView[column.ColumnName]) ? "" : (Convert.ToDateTime(rowView[column.ColumnName].ToString())).ToString("yyyy-MM-dd");
+                            worksheet.get_Range(worksheet.Cells[irow,icolumn],worksheet.Cells[irow,icolumn]).HorizontalAlignment = Excel.XlVAlign.xlVAlignCenter;
+                        }
+                        else if(column.DataType == System.Type.GetType("System.String"))
+                        {
+                            // The leading apostrophe makes Excel store the value as text, so strings
+                            // of digits keep leading zeros and are not reformatted as numbers or
+                            // dates.
+                            worksheet.Cells[irow, icolumn] = "'"+rowView[column.ColumnName];
+                            worksheet.get_Range(worksheet.Cells[irow,icolumn],worksheet.Cells[irow,icolumn]).HorizontalAlignment = Excel.XlVAlign.xlVAlignCenter;
+                        }
+                        else
+                            worksheet.Cells[irow, icolumn] = rowView[column.ColumnName].ToString();
+                    }
+                }
+
+                //填写合计
+                int irow_sum = irow + 1;
+                int icolumn_sum =2;
+                worksheet.Cells[irow_sum, 2] = "合计";
+                worksheet.get_Range(worksheet.Cells[irow_sum,2],worksheet.Cells[irow_sum,2]).HorizontalAlignment = Excel.XlHAlign.xlHAlignCenter;
+
+                // After the data loop, icolumn holds the last data column, 1 plus the column count.
+                // The shaded total band spans column 2 to that column on the row below the last data
+                // row. With no rows, the header loop leaves icolumn at that same column.
+                worksheet.get_Range(worksheet.Cells[irow_sum,icolumn_sum],worksheet.Cells[irow_sum,icolumn]).Select();
+                worksheet.get_Range(worksheet.Cells[irow_sum,icolumn_sum],worksheet.Cells[irow_sum,icolumn]).Interior.ColorIndex = 19;
+
+                //写标题
+                worksheet.Cells[2,2] = title;
+                //将标题字体加粗,设置字号
+
+                worksheet.get_Range(worksheet.Cells[2,2],worksheet.Cells[2,2]).Font.Bold = true;
+                worksheet.get_Range(worksheet.Cells[2,2],worksheet.Cells[2,2]).Font.Size = 22;
+
+                //自动调整列宽
+                worksheet.get_Range(worksheet.Cells[4,2],worksheet.Cells[irow_sum,icolumn]).Select();
+                // The fit range starts at row 4 so header widths count. Its right edge comes from
+                // icolumn as left by the data loop, or by the header loop when there are no rows.
+                worksheet.get_Range(worksheet.Cells[4,2],worksheet.Cells[irow_sum,icolumn]).Columns.AutoFit();
+
+                //标题居中
+                worksheet.get_Range(worksheet.Cells[2,2],worksheet.Cells[2,icolumn]).Select();
+                // Center-across-selection spreads the title in B2 over the data width without merging
+                // cells.
+                worksheet.get_Range(worksheet.Cells[2,2],worksheet.Cells[2,icolumn]).HorizontalAlignment = Excel.XlHAlign.xlHAlignCenterAcrossSelection;
+            
+                // Save is followed by Close with SaveChanges true, which writes to outFilePath again.
+                workbook.Save();
+                workbook.Close(true,this.outFilePath,true);
             }
-
-            //填写合计
-            int irow_sum = irow + 1;
-            int icolumn_sum =2;
-            worksheet.Cells[irow_sum, 2] = "合计";
-            worksheet.get_Range(worksheet.Cells[irow_sum,2],worksheet.Cells[irow_sum,2]).HorizontalAlignment = Excel.XlHAlign.xlHAlignCenter;
-
-            // After the data loop, icolumn holds the last data column, 1 plus the column count.
-            // The shaded total band spans column 2 to that column on the row below the last data
-            // row. With no rows, icolumn still holds the last header column.
-            worksheet.get_Range(worksheet.Cells[irow_sum,icolumn_sum],worksheet.Cells[irow_sum,icolumn]).Select();
-            worksheet.get_Range(worksheet.Cells[irow_sum,icolumn_sum],worksheet.Cells[irow_sum,icolumn]).Interior.ColorIndex = 19;
-
-            //写标题
-            worksheet.Cells[2,2] = title;
-            //将标题字体加粗,设置字号
-
-            worksheet.get_Range(worksheet.Cells[2,2],worksheet.Cells[2,2]).Font.Bold = true;
-            worksheet.get_Range(worksheet.Cells[2,2],worksheet.Cells[2,2]).Font.Size = 22;
-
-            //自动调整列宽
-            worksheet.get_Range(worksheet.Cells[4,2],worksheet.Cells[irow_sum,icolumn]).Select();
-            // The fit range starts at row 4 so header widths count. Its right edge comes from
-            // icolumn as left by the data loop, or by the header loop when there are no rows.
-            worksheet.get_Range(worksheet.Cells[4,2],worksheet.Cells[irow_sum,icolumn]).Columns.AutoFit();
-
-            //标题居中
-            worksheet.get_Range(worksheet.Cells[2,2],worksheet.Cells[2,icolumn]).Select();
-            // Center-across-selection spreads the title in B2 over the data width without merging
-            // cells.
-            worksheet.get_Range(worksheet.Cells[2,2],worksheet.Cells[2,icolumn]).HorizontalAlignment = Excel.XlHAlign.xlHAlignCenterAcrossSelection;
+            finally
+            {
+                excelapp.Quit();
             
-            // Save is followed by Close with SaveChanges true, which writes to outFilePath again.
-            workbook.Save();
-            workbook.Close(true,this.outFilePath,true);
-            excelapp.Quit();
-            
-            // Every interop object is released and GC.Collect is forced so no Excel process stays
-            // running after Quit. Any COM object that is not released can keep the process alive.
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(worksheet);
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(workbook);
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(excelapp);
+                // Every interop object is released and GC.Collect is forced so no Excel process stays
+                // running after Quit. Any COM object that is not released can keep the process alive.
+                // The workbook and sheet are unset when Open fails.
+                if (worksheet != null)
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(worksheet);
+                if (workbook != null)
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(workbook);
+                System.Runtime.InteropServices.Marshal.ReleaseComObject(excelapp);
 
-            worksheet =null;
-            workbook = null;
-            excelapp = null;
-            System.GC.Collect();
+                worksheet =null;
+                workbook = null;
+                excelapp = null;
+                System.GC.Collect();
+            }
         }
     }
 }

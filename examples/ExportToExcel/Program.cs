@@ -18,8 +18,10 @@ class Program
 		dt.Rows.Add("0003", 7.25, new DateTime(2026, 12, 3));
 		try
 		{
-			// CreateExcel copies its own template only when the output does not exist yet.
-			File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Template.xls"), path, true);
+			// CreateExcel starts the output from its template C:\MyTemplate.xls (under Mono, a file of that
+			// name in the working directory); the blank Template.xls beside this program goes there if missing.
+			if (!File.Exists(@"C:\MyTemplate.xls"))
+				File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Template.xls"), @"C:\MyTemplate.xls");
 			ExportToExcel export = new ExportToExcel();
 			export.DV = dt.DefaultView;
 			export.Title = "导出示例";

@@ -110,9 +110,9 @@ public class WriteFileTests : IDisposable
 		Get<TextBox>("txtSourceRow").Text = "4";
 		Click("button8_Click");
 		var list = Get<ListView>("listView1");
-		Assert.Equal(5, list.Items.Count);
+		Assert.Equal(4, list.Items.Count);
 		Assert.Equal(new[] { "1234556789", "33", "6", "198" }, list.Items[1].SubItems.Cast<ListViewItem.ListViewSubItem>().Take(4).Select(s => s.Text));
-		Assert.Equal(5, Get<ProgressBar>("progressBar1").Value);
+		Assert.Equal(4, Get<ProgressBar>("progressBar1").Value);
 	}
 
 	[Fact]
@@ -125,30 +125,30 @@ public class WriteFileTests : IDisposable
 		Assert.Equal("身份证号码", Text(sheet, 1, 1));
 		Assert.Equal("1234556789", Text(sheet, 3, 1));
 		Assert.Equal(33, sheet.GetRow(2).GetCell(1).NumericCellValue);
-		Assert.Equal(12, sheet.LastRowNum + 1);
+		Assert.Equal(11, sheet.LastRowNum + 1);
 	}
 
 	[Fact]
 	public void AppendWritesBelowTheUsedRows()
 	{
 		WriteRows("None", 2);
-		WriteRows("追加", 0);
+		WriteRows("追加", 1);
 		var sheet = Read().GetSheetAt(0);
-		Assert.Equal("身份证号码", Text(sheet, 5, 1));
-		Assert.Equal(6, sheet.LastRowNum + 1);
+		Assert.Equal("身份证号码", Text(sheet, 4, 1));
+		Assert.Equal(5, sheet.LastRowNum + 1);
 	}
 
 	[Fact]
 	public void ReWriteOverwritesFromTheStartRowAndInsertMovesRowsDown()
 	{
-		WriteRows("None", 2);
-		WriteRows("重写", 0, "2");
+		WriteRows("None", 3);
+		WriteRows("重写", 1, "2");
 		var sheet = Read().GetSheetAt(0);
 		Assert.Equal("身份证号码", Text(sheet, 2, 1));
 		Assert.Equal("66", Text(sheet, 4, 2));
 		Assert.Equal(4, sheet.LastRowNum + 1);
 
-		WriteRows("插入", 0, "2");
+		WriteRows("插入", 1, "2");
 		sheet = Read().GetSheetAt(0);
 		Assert.Equal("身份证号码", Text(sheet, 2, 1));
 		Assert.Equal("身份证号码", Text(sheet, 4, 1));
@@ -159,7 +159,7 @@ public class WriteFileTests : IDisposable
 	[Fact]
 	public void AppendSplitsMoreThan60000RowsOverConsecutiveSheets()
 	{
-		WriteRows("追加", 60000, sheet: 2, sheetName: "D");
+		WriteRows("追加", 60001, sheet: 2, sheetName: "D");
 		var book = Read();
 		Assert.Equal(new[] { "Sheet1", "D0", "D1" }, Enumerable.Range(0, book.NumberOfSheets).Select(book.GetSheetName));
 		Assert.Equal(60001, book.GetSheetAt(1).LastRowNum + 1);

@@ -567,9 +567,8 @@ namespace IExcelWin
 			dt.Columns.Add(new DataColumn("当前日期",typeof(DateTime)));
             if(this.txtSourceRow.Text.Trim().ToString() != "")
                 SourceRow=Convert.ToInt32(this.txtSourceRow.Text.Trim().ToString());
-			// The bound is inclusive, so the table holds SourceRow + 1 rows. The default of 10
-			// gives 11 rows, and row i runs from 0 to SourceRow.
-			for(long i=0;i<=(SourceRow);i++)
+			// The table holds SourceRow rows, i running from 0 to SourceRow - 1.
+			for(long i=0;i<(SourceRow);i++)
 			{
 				dr=dt.NewRow();
 				dr[0]=(object)("1234556789"); 
@@ -716,8 +715,8 @@ namespace IExcelWin
 					if(em != null)
 					{
 						em.Close();
-						this.button4.Enabled = true;
 					}
+					this.button4.Enabled = true;
 				}
 			}
 		}
@@ -747,9 +746,11 @@ namespace IExcelWin
 			colorDialog1.FullOpen =true;
 			colorDialog1.ShowHelp=true;
 			colorDialog1.Color=Color.Black;
-			colorDialog1.ShowDialog();
-			rtbDemo.SelectionColor = colorDialog1.Color;
-			this.rtbDemo.ForeColor =colorDialog1.Color;
+			if(colorDialog1.ShowDialog()!=DialogResult.Cancel)
+			{
+				rtbDemo.SelectionColor = colorDialog1.Color;
+				this.rtbDemo.ForeColor =colorDialog1.Color;
+			}
 		}
 
 		private void button7_Click(object sender, System.EventArgs e)
@@ -759,8 +760,8 @@ namespace IExcelWin
 			colorDialog1.FullOpen =true;
 			colorDialog1.ShowHelp=true;
 			colorDialog1.Color=Color.Black;
-			colorDialog1.ShowDialog();
-			this.lblBackColor.BackColor=colorDialog1.Color;
+			if(colorDialog1.ShowDialog()!=DialogResult.Cancel)
+				this.lblBackColor.BackColor=colorDialog1.Color;
 		}
 
 		private void button9_Click(object sender, System.EventArgs e)
@@ -869,13 +870,12 @@ namespace IExcelWin
                 }
                 finally
                 {
-                    // The button is re-enabled only when the manager was created. If the factory
-                    // call throws, the button stays disabled.
+                    // Close only when the manager was created; the button is re-enabled either way.
                     if(em != null)
                     {
                         em.Close();
-                        this.button9.Enabled = true;
                     }
+                    this.button9.Enabled = true;
                 }
             }
         }
@@ -964,25 +964,35 @@ namespace IExcelWin
 
 		private void button8_Click(object sender, System.EventArgs e)
 		{
-			// The button is disabled while the list fills. CreateDataSource is not wrapped in try
-			// here, so an exception there leaves it disabled.
+			// The button is disabled while the list fills and enabled again in finally. An error,
+			// such as a row count that is not a number, is shown as a message.
 			this.button8.Enabled = false;	
-			listView1.Items.Clear();
-			DataSet ds=this.CreateDataSource();		
-			progressBar1.Value = 0 ;
-			progressBar1.Minimum = 0 ;
-			// The maximum is the row count. Step is not set here, so each PerformStep uses
-			// whatever Step value the bar currently holds.
-			progressBar1.Maximum = ds.Tables[0].Rows.Count;
-			
-			for(int i=0;i<=ds.Tables[0].Rows.Count-1;i++)
+			try
 			{
-				DataRow dr=ds.Tables[0].Rows[i];
-				string[] sr=ConvertToStringRow(dr) ;
-				progressBar1.PerformStep();						
-				this.listView1.Items.Add(new ListViewItem(sr));         
+				listView1.Items.Clear();
+				DataSet ds=this.CreateDataSource();		
+				progressBar1.Value = 0 ;
+				progressBar1.Minimum = 0 ;
+				// The maximum is the row count, one step a row.
+				progressBar1.Maximum = ds.Tables[0].Rows.Count;
+				progressBar1.Step = 1;
+			
+				for(int i=0;i<=ds.Tables[0].Rows.Count-1;i++)
+				{
+					DataRow dr=ds.Tables[0].Rows[i];
+					string[] sr=ConvertToStringRow(dr) ;
+					progressBar1.PerformStep();						
+					this.listView1.Items.Add(new ListViewItem(sr));         
+				}
 			}
-			this.button8.Enabled = true;		
+			catch(Exception ex)
+			{
+				MessageBox.Show(ex.Message.ToString());
+			}
+			finally
+			{
+				this.button8.Enabled = true;
+			}
 		}
 	}
 }

@@ -1,5 +1,5 @@
 // Stand-in for Excel's automation objects, which need Excel and COM, neither of which runs here.
-// It holds only the members that 002_lasfoundationExcelWT calls; workbooks are read and written
+// It holds only the members that las.foundation.ExcelWT calls; workbooks are read and written
 // as .xls files through NPOI (HSSF). Alignment, colours, fonts, Select and AutoFit only keep what
 // they are given.
 using System.Collections.Generic;

@@ -8,7 +8,7 @@ namespace las.foundation.ExcelWT
     {
         private DataSet _dsExcel;
         private string _FileName = "MyExcel.xls";
-        private string _FilePaht = @"C:\";
+        private string _FilePath = @"C:\";
         public CExcelWT()
         {			
         }
@@ -22,12 +22,7 @@ namespace las.foundation.ExcelWT
             Excel.Worksheet xSheet;
             Excel.Range xRange;
 
-            string FileOPutName, TemplateFileName;
-            System.Data.DataSet DS = new DataSet();
-            DataTable DT1 = dtExcel;
-
-            FileOPutName = _FilePaht + _FileName;
-            TemplateFileName = "";
+            string FileOPutName = _FilePath + _FileName;
             xApp.DisplayAlerts = false;
             xBooks = xApp.Workbooks;
             try
@@ -40,14 +35,13 @@ namespace las.foundation.ExcelWT
             xBook = xBooks[1];
             xSheets = xBook.Worksheets;
             xSheet = (Excel.Worksheet)xSheets[1];
-            xBook = xBooks[1];
             xSheet.Name = "First Sheet";
             xRange = xSheet.Cells;
             try
             {
                 // Cells are filled before the sheet is saved; an error here still reaches Quit and
                 // the releases in finally.
-                DumpData(DT1, xRange);
+                DumpData(dtExcel, xRange);
                 xSheet.SaveAs(FileOPutName, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing,Excel.XlSaveAsAccessMode.xlExclusive, Type.Missing, Type.Missing, Type.Missing);
 
                 xBook.Close(Type.Missing, Type.Missing, Type.Missing);
@@ -204,8 +198,8 @@ namespace las.foundation.ExcelWT
                 //填写合计
                 int irow_sum = irow + 1;
                 int icolumn_sum =2;
-                worksheet.Cells[irow_sum, 2] = "合计";
-                worksheet.get_Range(worksheet.Cells[irow_sum,2],worksheet.Cells[irow_sum,2]).HorizontalAlignment = Excel.XlHAlign.xlHAlignCenter;
+                worksheet.Cells[irow_sum, icolumn_sum] = "合计";
+                worksheet.get_Range(worksheet.Cells[irow_sum,icolumn_sum],worksheet.Cells[irow_sum,icolumn_sum]).HorizontalAlignment = Excel.XlHAlign.xlHAlignCenter;
 
                 // After the data loop, icolumn holds the last data column, 1 plus the column count.
                 // The shaded total band spans column 2 to that column on the row below the last data

@@ -568,18 +568,18 @@ namespace IExcelWin
             if(this.txtSourceRow.Text.Trim().ToString() != "")
                 SourceRow=Convert.ToInt32(this.txtSourceRow.Text.Trim().ToString());
 			// The table holds SourceRow rows, i running from 0 to SourceRow - 1.
-			for(long i=0;i<(SourceRow);i++)
+			for(long i=0;i<SourceRow;i++)
 			{
 				dr=dt.NewRow();
-				dr[0]=(object)("1234556789"); 
+				dr[0]="1234556789"; 
 				// (100*i)/3 is long integer division, done before the value is stored in the float
 				// column. For i = 1 the price is 33, not 33.33. Row 0 always has price 0.
-				dr[1]=(object)((100*i)/3); 
-				dr[2]=(object)(i+5); 
+				dr[1]=(100*i)/3; 
+				dr[2]=i+5; 
 				// The total is read back from the cells just set, unboxed as float and int to
 				// match the column types. For i = 1: 33 * 6 = 198.
-				dr[3]=(object)((float)dr[1]*(int)dr[2]);
-				dr[4]=(object)(DateTime.Now); 
+				dr[3]=(float)dr[1]*(int)dr[2];
+				dr[4]=DateTime.Now; 
 				dt.Rows.Add(dr);
 			}
 			ds.Tables.Add(dt);
@@ -779,8 +779,7 @@ namespace IExcelWin
                 filepath=this.txtFileName.Text;
                 try
                 {
-                    DataSet ds = new DataSet();
-                    ds = this.CreateDataSource();
+                    DataSet ds = this.CreateDataSource();
                     em = ExcelManagerFactory.Instance().CreateExcelManager();
                     em.FilePath = filepath;
                     // Exactly one branch runs, because the mode list is a drop-down list with
@@ -821,16 +820,14 @@ namespace IExcelWin
                         // computed here has to match the one computed there.
                         if(ds.Tables[0].Rows.Count> 60000)
                         {
-                            int ArrayCount =Convert.ToInt32(ds.Tables[0].Rows.Count/60000);
-                            DataSet[] dsArray=new DataSet[ArrayCount+1];
+                            int ArrayCount =ds.Tables[0].Rows.Count/60000;
                             progressBar1.Minimum=0;
                             // The loop calls PerformStep ArrayCount + 1 times against a maximum of
                             // ArrayCount. The extra step stops at the maximum.
                             progressBar1.Maximum=ArrayCount;
                             progressBar1.Step=1;
-                            dsArray=ConvertDataSetArray(ds);
-                            int SheetIndex=0;
-                            SheetIndex=Convert.ToInt16(this.cbbSheet.Text);
+                            DataSet[] dsArray=ConvertDataSetArray(ds);
+                            int SheetIndex=Convert.ToInt16(this.cbbSheet.Text);
                             for(long i=0;i<=ArrayCount;i++)
                             {
                                 em.DataSource=dsArray[i];
@@ -885,7 +882,7 @@ namespace IExcelWin
 			// One chunk per 60000 rows, plus one for the remainder. For 130000 rows ArrayCount is
 			// 2, giving chunks of 60000, 60000 and 10000. At exactly 120000 rows the third chunk
 			// has no rows.
-			int ArrayCount =Convert.ToInt32(ds.Tables[0].Rows.Count/60000);
+			int ArrayCount =ds.Tables[0].Rows.Count/60000;
 			DataSet[] dsArray=new DataSet[ArrayCount+1];
 			DataTable dt;
 			int StartIndex=0;
@@ -895,9 +892,7 @@ namespace IExcelWin
 				for(long h=0;h<=ArrayCount;h++)
 				{
 					DataSet ds1= new DataSet();
-					dt=new DataTable("Table_1_"+ArrayCount.ToString());
-					// Clone copies only the column schema, not the rows. It replaces the table
-					// built on the line above, so the name given there is not kept.
+					// Clone copies only the column schema, not the rows.
 					dt=ds.Tables[0].Clone();
 					StartIndex=Convert.ToInt32(h*60000);
 					EndIndex=Convert.ToInt32((h+1)*60000);
@@ -920,7 +915,6 @@ namespace IExcelWin
 
 					ds1.Tables.Add(dt);
 					dsArray[h]=ds1;
-					ds1=null;
 				}
 				return dsArray;
 			}
